@@ -161,7 +161,7 @@ class CynotecLauncher
                 else
                 {
                     Process.Start("javaw.exe", "-jar \"" + Path.Combine(curDir, "cynotec.jar") + "\"");
-                    Console.WriteLine("javaw.exe", "-jar \"" + Path.Combine(curDir, "cynotec.jar") + "\"");
+                    Console.WriteLine("javaw.exe -jar \"" + Path.Combine(curDir, "cynotec.jar") + "\"");
                 }
             }
             else
