@@ -105,7 +105,7 @@ class CynotecLauncher
                         rk2 = rk2.CreateSubKey("command");
                         // "%1" is replaced by the shell with the path of the opened file, so it
                         // reaches args[0] on the next start.
-                        rk2.SetValue(null, "\"" + Path.Combine(curDir, "Cynotec.exe").ToString() + "\" \"%1\"");
+                        rk2.SetValue(null, "\"" + Path.Combine(curDir, "Cynotec.exe") + "\" \"%1\"");
                     }
                     else
                     {
@@ -129,7 +129,7 @@ class CynotecLauncher
                         rk2 = sub;
                         // The command is rewritten on every run, so moving the launcher folder
                         // updates the path the next time it starts.
-                        rk2.SetValue(null, "\"" + Path.Combine(curDir, "Cynotec.exe").ToString() + "\" \"%1\"");
+                        rk2.SetValue(null, "\"" + Path.Combine(curDir, "Cynotec.exe") + "\" \"%1\"");
                     }
                 }
                 catch (Exception ex)
